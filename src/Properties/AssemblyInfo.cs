@@ -11,6 +11,7 @@ using System.Runtime.InteropServices;
 [assembly: AssemblyCulture("")]
 [assembly: ComVisible(false)]
 [assembly: AssemblyVersion("1.1.9.0")]
+[assembly: InternalsVisibleTo("SuspectTracking.Tests")]
 
 namespace SuspectTracking.Properties
 {

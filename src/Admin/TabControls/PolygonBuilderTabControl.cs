@@ -1,5 +1,5 @@
-using CustomDevelopment.Common.Utils;
 using SuspectTracking.Admin.Views.UserControls;
+using SuspectTracking.Models;
 using SuspectTracking.Utils;
 using System;
 using System.Collections.Generic;

@@ -134,8 +134,8 @@ namespace SuspectTracking.Background
                         ZOrder = 1
                     });
 
-                // AddOrUpdate replaces the overlay for a position, so only the newest viewer's
-                // items are updated on later state changes.
+                // AddOrUpdate replaces the overlay items for a position; the viewer's overlay stays
+                // registered until the viewer closes.
                 overlayId2ImageViewerAddOn.AddOrUpdate(overlayId, imageViewerAddOn);
                 viewPosition2OverlayItems.AddOrUpdate(viewPositionData, overlayItems);
             }
@@ -301,6 +301,11 @@ namespace SuspectTracking.Background
             if (sender is ImageViewerAddOn ivo)
             {
                 ivo.CloseEvent -= ImageViewerAddOn_CloseEvent;
+                // Drops the closed viewer's overlays, so later state changes no longer update them.
+                foreach (var overlayId in overlayId2ImageViewerAddOn.Where(kv => kv.Value == ivo).Select(kv => kv.Key).ToList())
+                {
+                    overlayId2ImageViewerAddOn.TryRemove(overlayId, out _);
+                }
             }
         }
 

@@ -87,23 +87,25 @@ namespace SuspectTracking.Models
         {
             Id = data.PolygonId;
 
-            // Parses the stored geometry and then adds an empty figure; RedrawShape redraws
-            // Figures[0], which is the first parsed figure when the stored geometry has one.
+            // Parses the stored geometry and adds an empty figure only when it has none; RedrawShape
+            // redraws Figures[0], which is the first parsed figure when the stored geometry has one.
             var pathGeometry = PathGeometry.CreateFromGeometry(Geometry.Parse(data.Geometry));
-            pathGeometry.Figures.Add(new PathFigure());
+            if (pathGeometry.Figures.Count == 0)
+            {
+                pathGeometry.Figures.Add(new PathFigure());
+            }
 
             path = new Path { Data = pathGeometry };
 
             // Setting Points redraws once; isClosed is still false here, so that first draw leaves
-            // the shape open.
+            // the shape open until IsClosed is set below.
             Points = new PointCollection(data.Points.Select(p =>
             {
                 return Point.Parse(p);
             }));
             Points.Changed += Points_Changed;
-            // Assigned to the field directly, so there is no second redraw; the closed shape
-            // appears on the next change to Points.
-            isClosed = true;
+            // Set through the property, so the loaded zone is redrawn closed at once.
+            IsClosed = true;
 
             // An empty camera id or name in the data leaves the zone without a target camera.
             if (data.CameraId != Guid.Empty)
@@ -164,7 +166,13 @@ namespace SuspectTracking.Models
             }
             set
             {
-                // Replacing the collection does not move the Changed handler to the new one.
+                // The constructors subscribe to the first collection; a replacement takes the
+                // Changed handler over from the old one.
+                if (points != null)
+                {
+                    points.Changed -= Points_Changed;
+                    value.Changed += Points_Changed;
+                }
                 points = value;
                 RedrawShape();
             }

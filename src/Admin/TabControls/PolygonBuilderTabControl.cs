@@ -73,8 +73,8 @@ namespace SuspectTracking.Admin.TabControls
         }
 
         /// <summary>
-        /// Starts a live JPEG feed, waits for one frame, then closes it. This blocks the calling
-        /// thread.
+        /// Starts a live JPEG feed, waits for one frame or for the tab to close, then closes it.
+        /// This blocks the calling thread.
         /// </summary>
         private void InitializeImageViewer()
         {
@@ -88,7 +88,7 @@ namespace SuspectTracking.Admin.TabControls
             jpegLiveSource.Init();
             jpegLiveSource.LiveContentEvent += JPEGLiveSource_LiveContentEvent;
 
-            // wait for the first image and then stop live feed
+            // wait for the first image, or for Close, and then stop live feed
             resetEvent.WaitOne();
 
             jpegLiveSource.LiveContentEvent -= JPEGLiveSource_LiveContentEvent;
@@ -152,10 +152,12 @@ namespace SuspectTracking.Admin.TabControls
         }
 
         /// <summary>
-        /// Unsubscribes from the user control before the host is disposed.
+        /// Unsubscribes from the user control before the host is disposed, and releases a worker
+        /// still waiting for a frame.
         /// </summary>
         public override void Close()
         {
+            resetEvent.Set();
             runtimeRoundedCornersUserControl.DrawingEditChanged -= RuntimeRoundedCornersUserControl_DrawingEditChanged;
             elementHost.Dispose();
             Controls.Clear();

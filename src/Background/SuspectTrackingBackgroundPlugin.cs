@@ -36,9 +36,8 @@ namespace SuspectTracking.Background
         {
             get
             {
-                List<EnvironmentType> lt = new List<EnvironmentType>
+                return new List<EnvironmentType>
                     {EnvironmentType.SmartClient};
-                return lt;
             }
         }
 
@@ -84,16 +83,16 @@ namespace SuspectTracking.Background
             foreach (var kv in overlayId2ImageViewerAddOn)
             {
                 var overlayId = kv.Key;
-                var ivc = kv.Value;
-                if (TryGetViewPositionData(ivc, out var viewPositionData) &&
+                var imageViewerAddOn = kv.Value;
+                if (TryGetViewPositionData(imageViewerAddOn, out var viewPositionData) &&
                     viewPosition2OverlayItems.TryGetValue(viewPositionData, out var overlayItems))
                 {
                     // A missing history is treated like an empty one, so the flag passed on
                     // matches the one given at creation.
-                    bool showBackButton = !viewPosition2History.TryGetValue(viewPositionData, out var history) ||
+                    bool isHistoryEmpty = !viewPosition2History.TryGetValue(viewPositionData, out var history) ||
                                           history.IsEmpty();
-                    overlayItems.SetItemsVisibility(currentVisibilityState, showBackButton);
-                    ivc.ActiveElementsOverlayUpdate(overlayId, overlayItems);
+                    overlayItems.SetItemsVisibility(currentVisibilityState, isHistoryEmpty);
+                    imageViewerAddOn.ActiveElementsOverlayUpdate(overlayId, overlayItems);
                 }
             }
         }
@@ -174,20 +173,20 @@ namespace SuspectTracking.Background
             viewPositionData = new ViewPositionData();
             try
             {
-                var cch = imageViewerAddOn.GetType().GetField("_cameraContentHolder",
+                var cameraContentHolder = imageViewerAddOn.GetType().GetField("_cameraContentHolder",
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(
                     imageViewerAddOn);
                 // Falls back to the method when the field exists but holds null.
-                if (cch == null)
+                if (cameraContentHolder == null)
                 {
-                    cch = imageViewerAddOn.GetType().GetMethod("GetCameraContentHolder",
+                    cameraContentHolder = imageViewerAddOn.GetType().GetMethod("GetCameraContentHolder",
                         System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(
                         imageViewerAddOn,
                         Array.Empty<Type>());
                 }
 
-                var viewItem = cch.GetType().BaseType.GetProperty("ViewItem").GetValue(cch);
-                var containingGrid = cch.GetType().GetProperty("ContainingGrid").GetValue(cch);
+                var viewItem = cameraContentHolder.GetType().BaseType.GetProperty("ViewItem").GetValue(cameraContentHolder);
+                var containingGrid = cameraContentHolder.GetType().GetProperty("ContainingGrid").GetValue(cameraContentHolder);
 
 
                 var gridViewItemPos = containingGrid.GetType().GetMethod("GetGridPositionOfViewItem",
@@ -248,17 +247,17 @@ namespace SuspectTracking.Background
             // below.
             string viewName = $"Suspect Tracking {Guid.NewGuid()}";
             var tempGroupName = "Suspect Tracking Temporary";
-            var viewItem =
+            var viewGroupItem =
                 ClientControl.Instance.GetViewGroupItems().FirstOrDefault(v => v.Name.Equals(tempGroupName)) as
                     ConfigItem;
             // Reuses the first child of an existing temporary group; only when the group is
             // missing is a child created.
-            var tempGroupItem = viewItem?.GetChildren()?.FirstOrDefault() as ConfigItem;
+            var tempGroupItem = viewGroupItem?.GetChildren()?.FirstOrDefault() as ConfigItem;
 
-            if (viewItem == null)
+            if (viewGroupItem == null)
             {
-                viewItem = ClientControl.Instance.CreateTemporaryGroupItem(tempGroupName) as ConfigItem;
-                tempGroupItem = viewItem.AddChild("Suspect Tracking Temporary Group", Kind.View, FolderType.UserDefined);
+                viewGroupItem = ClientControl.Instance.CreateTemporaryGroupItem(tempGroupName) as ConfigItem;
+                tempGroupItem = viewGroupItem.AddChild("Suspect Tracking Temporary Group", Kind.View, FolderType.UserDefined);
             }
 
             var newView = tempGroupItem.AddChild(viewName, Kind.View, FolderType.No) as ViewAndLayoutItem;
@@ -272,7 +271,7 @@ namespace SuspectTracking.Background
                 });
 
             newView.Save();
-            viewItem.PropertiesModified();
+            viewGroupItem.PropertiesModified();
 
             var screen = Configuration.Instance.GetItemsByKind(Kind.Screen).FirstOrDefault();
             var window = Configuration.Instance.GetItemsByKind(Kind.Window).FirstOrDefault();
@@ -298,11 +297,11 @@ namespace SuspectTracking.Background
 
         private void ImageViewerAddOn_CloseEvent(object sender, EventArgs e)
         {
-            if (sender is ImageViewerAddOn ivo)
+            if (sender is ImageViewerAddOn imageViewerAddOn)
             {
-                ivo.CloseEvent -= ImageViewerAddOn_CloseEvent;
+                imageViewerAddOn.CloseEvent -= ImageViewerAddOn_CloseEvent;
                 // Drops the closed viewer's overlays, so later state changes no longer update them.
-                foreach (var overlayId in overlayId2ImageViewerAddOn.Where(kv => kv.Value == ivo).Select(kv => kv.Key).ToList())
+                foreach (var overlayId in overlayId2ImageViewerAddOn.Where(kv => kv.Value == imageViewerAddOn).Select(kv => kv.Key).ToList())
                 {
                     overlayId2ImageViewerAddOn.TryRemove(overlayId, out _);
                 }

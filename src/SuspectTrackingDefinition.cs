@@ -103,7 +103,7 @@ namespace SuspectTracking
         }
         public override string Name
         {
-            get { return "Calbevia Suspect Tracking"; }
+            get { return pluginName; }
         }
         public override string Manufacturer
         {

@@ -51,14 +51,14 @@ namespace SuspectTracking.Admin.TabControls
 
             // Grid, scroll viewer, canvas, live source and image all use the same 1920x1080 size,
             // so stored points line up with the frame.
-            runtimeRoundedCornersUserControl.WorkingGrid.MaxHeight = 1080;
-            runtimeRoundedCornersUserControl.WorkingGrid.MaxWidth = 1920;
+            runtimeRoundedCornersUserControl.WorkingGrid.MaxHeight = Constants.AbsoluteHeight;
+            runtimeRoundedCornersUserControl.WorkingGrid.MaxWidth = Constants.AbsoluteWidth;
 
-            runtimeRoundedCornersUserControl.CanvasScrollViewer.MaxHeight = 1080;
-            runtimeRoundedCornersUserControl.CanvasScrollViewer.MaxWidth = 1920;
+            runtimeRoundedCornersUserControl.CanvasScrollViewer.MaxHeight = Constants.AbsoluteHeight;
+            runtimeRoundedCornersUserControl.CanvasScrollViewer.MaxWidth = Constants.AbsoluteWidth;
 
-            runtimeRoundedCornersUserControl.WorkingCanvas.Height = 1080;
-            runtimeRoundedCornersUserControl.WorkingCanvas.Width = 1920;
+            runtimeRoundedCornersUserControl.WorkingCanvas.Height = Constants.AbsoluteHeight;
+            runtimeRoundedCornersUserControl.WorkingCanvas.Width = Constants.AbsoluteWidth;
             runtimeRoundedCornersUserControl.WorkingCanvas.ClipToBounds = true;
 
             // Disable view if license is missing.
@@ -82,8 +82,8 @@ namespace SuspectTracking.Admin.TabControls
             var jpegLiveSource = new JPEGLiveSource(cameraItem);
             jpegLiveSource.StreamId = Guid.Empty;
             jpegLiveSource.LiveModeStart = true;
-            jpegLiveSource.Height = 1080;
-            jpegLiveSource.Width = 1920;
+            jpegLiveSource.Height = Constants.AbsoluteHeight;
+            jpegLiveSource.Width = Constants.AbsoluteWidth;
             // starts the decoding of this live source
             jpegLiveSource.Init();
             jpegLiveSource.LiveContentEvent += JPEGLiveSource_LiveContentEvent;
@@ -118,8 +118,8 @@ namespace SuspectTracking.Admin.TabControls
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             runtimeRoundedCornersUserControl.ImageViewer.Source = decoderFrame;
-                            runtimeRoundedCornersUserControl.ImageViewer.Height = 1080;
-                            runtimeRoundedCornersUserControl.ImageViewer.Width = 1920;
+                            runtimeRoundedCornersUserControl.ImageViewer.Height = Constants.AbsoluteHeight;
+                            runtimeRoundedCornersUserControl.ImageViewer.Width = Constants.AbsoluteWidth;
                         });
                     }
                 }

@@ -99,10 +99,7 @@ namespace SuspectTracking.Models
 
             // Setting Points redraws once; isClosed is still false here, so that first draw leaves
             // the shape open until IsClosed is set below.
-            Points = new PointCollection(data.Points.Select(p =>
-            {
-                return Point.Parse(p);
-            }));
+            Points = new PointCollection(data.Points.Select(p => Point.Parse(p)));
             Points.Changed += Points_Changed;
             // Set through the property, so the loaded zone is redrawn closed at once.
             IsClosed = true;
@@ -342,8 +339,7 @@ namespace SuspectTracking.Models
             double x = p1.X + (portion * (p2.X - p1.X));
             double y = p1.Y + (portion * (p2.Y - p1.Y));
 
-            var point = new Point(x, y);
-            return point;
+            return new Point(x, y);
         }
 
         private void Points_Changed(object sender, EventArgs e)
@@ -353,7 +349,7 @@ namespace SuspectTracking.Models
 
         public CustomPolygonData ToCustomPolygonData()
         {
-            var data = new CustomPolygonData
+            return new CustomPolygonData
             {
                 PolygonId = Id,
                 CameraId = CameraId,
@@ -361,8 +357,6 @@ namespace SuspectTracking.Models
                 Geometry = path.Data.ToString(CultureInfo.InvariantCulture),
                 Points = new List<string>(Points.Select(p => p.ToString(CultureInfo.InvariantCulture)))
             };
-
-            return data;
         }
 
         public void Dispose()

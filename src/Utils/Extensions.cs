@@ -38,8 +38,7 @@ namespace SuspectTracking.Utils
                     return null;
                 }
 
-                var configuration = Serializer.Deserialize<List<CustomPolygonData>>(property);
-                return configuration;
+                return Serializer.Deserialize<List<CustomPolygonData>>(property);
             }
 
             return null;
@@ -61,8 +60,7 @@ namespace SuspectTracking.Utils
             }
 
             // get properties associated with the camera
-            var properties = Configuration.Instance.GetAssociatedProperties(cameraItem, SuspectTrackingDefinition.CameraConfigurationTabPluginId);
-            return properties;
+            return Configuration.Instance.GetAssociatedProperties(cameraItem, SuspectTrackingDefinition.CameraConfigurationTabPluginId);
         }
     }
 }

@@ -290,8 +290,7 @@ namespace SuspectTracking.Admin.Views.UserControls
         {
             if (sender is MenuItem selectedMenuItem)
             {
-                object tag = selectedMenuItem.Tag;
-                var polygonToBeDeleted = tag as CustomPolygon;
+                var polygonToBeDeleted = selectedMenuItem.Tag as CustomPolygon;
                 if (polygonToBeDeleted != null)
                 {
                     // Removes the polygon and then every handle whose tag carries its Id.
@@ -312,7 +311,6 @@ namespace SuspectTracking.Admin.Views.UserControls
         private void InitializeCurrenlyDrawnPolygon()
         {
             // Replaces the drawing target; the previous polygon stays on the canvas.
-            polygon = null;
             polygon = new CustomPolygon();
             polygon.ContextMenuOpening += Polygon_ContextMenuOpening;
             polygon.ContextMenu.Items.Add(Helpers.GetMenuItem("Delete Polygon", polygon, DeletePolygon_Click));

@@ -182,7 +182,7 @@ namespace SuspectTracking.Background
                     cameraContentHolder = imageViewerAddOn.GetType().GetMethod("GetCameraContentHolder",
                         System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(
                         imageViewerAddOn,
-                        Array.Empty<Type>());
+                        Array.Empty<object>());
                 }
 
                 var viewItem = cameraContentHolder.GetType().BaseType.GetProperty("ViewItem").GetValue(cameraContentHolder);

@@ -35,7 +35,7 @@ namespace SuspectTracking.Admin.Views.UserControls
         public RuntimeRoundedCornersUserControl()
         {
             InitializeComponent();
-            InitializeCurrenlyDrawnPolygon();
+            InitializeCurrentlyDrawnPolygon();
             txtEdit.FontWeight = FontWeights.Bold;
         }
 
@@ -109,7 +109,7 @@ namespace SuspectTracking.Admin.Views.UserControls
                         // Hides the finished shapes while Draw mode is still active, then starts a
                         // fresh polygon for the next zone.
                         ChangeCanvasVisibility();
-                        InitializeCurrenlyDrawnPolygon();
+                        InitializeCurrentlyDrawnPolygon();
                         cbMode.IsEnabled = true;
                         FireDrawEditChanged();
                     }
@@ -271,9 +271,9 @@ namespace SuspectTracking.Admin.Views.UserControls
                     {
                         // The camera entry is the only menu item with a null Tag; it and the
                         // single separator are swapped for the new camera.
-                        MenuItem exisingCameraMenuItem = customPolygon.ContextMenu.Items.OfType<MenuItem>().FirstOrDefault(i => i.Tag == null);
+                        MenuItem existingCameraMenuItem = customPolygon.ContextMenu.Items.OfType<MenuItem>().FirstOrDefault(i => i.Tag == null);
                         Separator separator = customPolygon.ContextMenu.Items.OfType<Separator>().FirstOrDefault();
-                        customPolygon.ContextMenu.Items.Remove(exisingCameraMenuItem);
+                        customPolygon.ContextMenu.Items.Remove(existingCameraMenuItem);
                         customPolygon.ContextMenu.Items.Remove(separator);
                     }
                     customPolygon.ContextMenu.Items.Add(new Separator());
@@ -308,7 +308,7 @@ namespace SuspectTracking.Admin.Views.UserControls
             }
         }
 
-        private void InitializeCurrenlyDrawnPolygon()
+        private void InitializeCurrentlyDrawnPolygon()
         {
             // Replaces the drawing target; the previous polygon stays on the canvas.
             polygon = new CustomPolygon();

@@ -61,7 +61,6 @@ namespace SuspectTracking.Models
             path = new Path { Data = pathGeometry };
 
             Points = new PointCollection();
-            Points.Changed += Points_Changed;
 
             var brush = Helpers.GetBrush();
             Stroke = brush;
@@ -100,7 +99,6 @@ namespace SuspectTracking.Models
             // Setting Points redraws once; isClosed is still false here, so that first draw leaves
             // the shape open until IsClosed is set below.
             Points = new PointCollection(data.Points.Select(p => Point.Parse(p)));
-            Points.Changed += Points_Changed;
             // Set through the property, so the loaded zone is redrawn closed at once.
             IsClosed = true;
 
@@ -163,14 +161,13 @@ namespace SuspectTracking.Models
             }
             set
             {
-                // The constructors subscribe to the first collection; a replacement takes the
-                // Changed handler over from the old one.
+                // The Changed handler follows the collection, so only the current one redraws.
                 if (points != null)
                 {
                     points.Changed -= Points_Changed;
-                    value.Changed += Points_Changed;
                 }
                 points = value;
+                points.Changed += Points_Changed;
                 RedrawShape();
             }
         }
